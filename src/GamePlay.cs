@@ -225,9 +225,9 @@ public class GamePlay : MonoBehaviour
         if (pos != -1)
         {
             // Expects two digits on each side of the colon right after the marker plus one
-            // separator, e.g. "RANDOM*NMR(10:60)" reads "10:60". Other widths would misparse or
-            // throw from int.Parse.
-            string nums = desc.Substring(pos + "RANDOM*NMR".Length + 1, 4);
+            // separator, e.g. "RANDOM*NMR 10:60" reads the five characters "10:60". Other widths
+            // would misparse or throw from int.Parse.
+            string nums = desc.Substring(pos + "RANDOM*NMR".Length + 1, 5);
             int min = int.Parse(nums.Split(':')[0]);
             int max = int.Parse(nums.Split(':')[1]);
             // Random.Range with ints excludes max, so "10:60" yields 10 through 59.
@@ -898,6 +898,7 @@ public class GamePlay : MonoBehaviour
     public void Resume()
     {
         ESCMenu.SetActive(false);
+        inMenu = false;
         GameControl.PAUSE = false;
     }
 
