@@ -72,16 +72,7 @@ namespace UnityEngine
         /// <summary>The components of that type on the active objects of the scene.</summary>
         public static T[] FindObjectsOfType<T>() where T : Component
         {
-            List<T> found = new List<T>();
-            foreach (GameObject go in Engine.ActiveObjects())
-            {
-                foreach (Component component in go.components)
-                {
-                    if (component is T match)
-                        found.Add(match);
-                }
-            }
-            return found.ToArray();
+            return Engine.Components<T>().ToArray();
         }
     }
 
@@ -343,7 +334,8 @@ namespace UnityEngine
             keysDown = keysPressed;
             keysPressed = new HashSet<KeyCode>();
             FlushDestroyed();
-            List<MonoBehaviour> scripts = Scripts();
+            List<MonoBehaviour> scripts = Components<MonoBehaviour>();
+            Wake(scripts);
             foreach (MonoBehaviour script in scripts)
             {
                 if (!script.started && script.gameObject && script.gameObject.activeInHierarchy)
@@ -364,9 +356,9 @@ namespace UnityEngine
                 else if (coroutine.frame < frame && time >= coroutine.wakeTime)
                     Step(coroutine);
             }
-            foreach (MonoBehaviour script in Scripts())
+            foreach (MonoBehaviour script in scripts)
             {
-                if (script.started)
+                if (script.started && script.gameObject && script.gameObject.activeInHierarchy)
                     Send(script, "OnGUI");
             }
             FlushDestroyed();
@@ -389,17 +381,18 @@ namespace UnityEngine
 
         internal static void Awake(GameObject go)
         {
-            if (!go.InScene || !go.activeInHierarchy)
-                return;
-            foreach (GameObject active in ActiveObjects(go))
+            if (go.InScene && go.activeInHierarchy)
+                Wake(Components<MonoBehaviour>(go));
+        }
+
+        static void Wake(List<MonoBehaviour> scripts)
+        {
+            foreach (MonoBehaviour script in scripts)
             {
-                foreach (Component component in active.components.ToArray())
+                if (!script.awoken)
                 {
-                    if (component is MonoBehaviour script && !script.awoken)
-                    {
-                        script.awoken = true;
-                        Send(script, "Awake");
-                    }
+                    script.awoken = true;
+                    Send(script, "Awake");
                 }
             }
         }
@@ -422,26 +415,19 @@ namespace UnityEngine
                 Collect(go.transform.GetChild(i).gameObject, found);
         }
 
-        static List<MonoBehaviour> Scripts()
+        /// <summary>The components of a type on the active objects of the scene, or below one object.</summary>
+        internal static List<T> Components<T>(GameObject from = null)
         {
-            List<MonoBehaviour> scripts = new List<MonoBehaviour>();
-            foreach (GameObject go in ActiveObjects())
+            List<T> found = new List<T>();
+            foreach (GameObject go in ActiveObjects(from))
             {
                 foreach (Component component in go.components)
                 {
-                    if (component is MonoBehaviour script)
-                        scripts.Add(script);
+                    if (component is T match)
+                        found.Add(match);
                 }
             }
-            foreach (MonoBehaviour script in scripts)
-            {
-                if (!script.awoken)
-                {
-                    script.awoken = true;
-                    Send(script, "Awake");
-                }
-            }
-            return scripts;
+            return found;
         }
 
         static void Send(MonoBehaviour script, string message)
