@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.SceneManagement;
 
 public static class GameControl
@@ -123,7 +124,7 @@ public class GamePlay : MonoBehaviour
         challengeDoneBtn.transform.GetChild(0).GetComponent<Text>().text = "Klar";
         challengeAcceptedBtn.transform.GetChild(0).GetComponent<Text>().text = "Utmaning Accepterad";
         challengeImpossibleBtn.transform.GetChild(0).GetComponent<Text>().text = "Omöjligt";
-        roundPanel.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "RUNDA 1";
+        roundPanel.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "RUNDA " + ((dareCardNum - 1) / PlayerManager.GetNrPlayers() + 1);
         roundPanel.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = "Tryck på kortet för att fortsätta";
         languageDropDown.transform.GetChild(3).GetComponent<Image>().sprite = swedishSprite;
         helpPanel.transform.parent.GetChild(0).transform.GetComponent<Text>().text = "Tryck på kortet så att den vänds vilket gör att du kan läsa den utmaning du fått. När du läst utmaningen så kan du bestämma om du vill göra utmaningen eller inte.\n" +
@@ -140,7 +141,7 @@ public class GamePlay : MonoBehaviour
         challengeDoneBtn.transform.GetChild(0).GetComponent<Text>().text = "Done";
         challengeAcceptedBtn.transform.GetChild(0).GetComponent<Text>().text = "Challenge Accepted";
         challengeImpossibleBtn.transform.GetChild(0).GetComponent<Text>().text = "Impossible";
-        roundPanel.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "Round 1";
+        roundPanel.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "Round " + ((dareCardNum - 1) / PlayerManager.GetNrPlayers() + 1);
         roundPanel.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = "Click on card to continue";
         languageDropDown.transform.GetChild(3).GetComponent<Image>().sprite = englishSprite;
         helpPanel.transform.parent.GetChild(0).transform.GetComponent<Text>().text = "Click on the card to flip it so that you can read the dare you have been given. Decide whether you want to do the dare or not once you've read it.\n" +
@@ -224,12 +225,11 @@ public class GamePlay : MonoBehaviour
         int pos = CardManager.Find_RANDOM_NMR_InDESC(desc);
         if (pos != -1)
         {
-            // Expects two digits on each side of the colon right after the marker plus one
-            // separator, e.g. "RANDOM*NMR 10:60" reads the five characters "10:60". Other widths
-            // would misparse or throw from int.Parse.
-            string nums = desc.Substring(pos + "RANDOM*NMR".Length + 1, 5);
+            // Reads the numbers on each side of the colon right after the marker plus one
+            // separator, e.g. "RANDOM*NMR 5:60." reads 5 and 60; the maximum ends at its last digit.
+            string nums = desc.Substring(pos + "RANDOM*NMR".Length + 1);
             int min = int.Parse(nums.Split(':')[0]);
-            int max = int.Parse(nums.Split(':')[1]);
+            int max = int.Parse(new string(nums.Split(':')[1].TakeWhile(char.IsDigit).ToArray()));
             // Random.Range with ints excludes max, so "10:60" yields 10 through 59.
             int ranNum = Random.Range(min, max);
             // Removes marker, separator, both numbers and the colon but not a closing character.
@@ -352,7 +352,7 @@ public class GamePlay : MonoBehaviour
 		{
             int ranInt = RandomizeCard(ref cards);
             // The index is recorded before the language check. A card skipped for its language
-            // therefore still enters both histories and counts as a drawn card.
+            // therefore still enters both histories.
             cardsUsed.Add(ranInt);
             CardManager.RemeberCardForPlayer(PlayerManager.currentPlayer, ranInt);
 			card = cards[ranInt];
@@ -361,14 +361,16 @@ public class GamePlay : MonoBehaviour
             if (GameControl.LANGUAGE == Language.ENGLISH && card.language == Language.SWEDISH)
             {
                 DeleteOldDareCard();
-                // Redraws by recursion and returns null. The recursive call also increments
-                // dareCardNum again. If the category holds no card in the chosen language, this
-                // recursion never ends.
+                // Redraws by recursion and returns null. The skipped card is not counted, as the
+                // recursive call counts the card it draws. If the category holds no card in the
+                // chosen language, this recursion never ends.
+                dareCardNum--;
                 CreateNewRandomCard();
                 return null;
             }else if(GameControl.LANGUAGE == Language.SWEDISH && card.language == Language.ENGLISH)
             {
                 DeleteOldDareCard();
+                dareCardNum--;
                 CreateNewRandomCard();
                 return null;
             }
@@ -802,7 +804,7 @@ public class GamePlay : MonoBehaviour
             GameObject brickObj = Instantiate(playerScoreBrickPrefab, scoreBoard.transform.Find("Player Bricks"));
             // Bricks start at twice the canvas position and are animated in by BrickAnimation.
             brickObj.transform.localPosition = new Vector2(canvas.transform.localPosition.x * 2.0f, canvas.transform.localPosition.y * 2.0f);
-            brickObj.transform.GetChild(1).GetComponent<Text>().text = PlayerManager.GetPlayerNameByPlayerID(scoreSortedPlayers[i]);
+            brickObj.transform.GetChild(1).GetComponent<Text>().text = PlayerManager.GetPlayer(scoreSortedPlayers[i]).GetName();
             brickObj.transform.GetChild(2).GetComponent<Text>().text = "Score: " + PlayerManager.GetPlayer(scoreSortedPlayers[i]).GetScore();
             brickObj.transform.GetChild(3).GetComponent<Text>().text = "Skipped: " + PlayerManager.GetPlayer(scoreSortedPlayers[i]).GetSkippedRounds();
 
@@ -824,9 +826,6 @@ public class GamePlay : MonoBehaviour
             // Bricks appear one after another, timeOffset seconds apart in score order.
             StartCoroutine(ShowScoreBrick(i * timeOffset, brickObj, i));
         }
-
-
-        noTouchPanel.SetActive(false);
     }
 
     private IEnumerator ShowScoreBrick(float waitTime, GameObject brickObj, int brickNumber)
@@ -838,6 +837,9 @@ public class GamePlay : MonoBehaviour
         {
             brickObj.transform.GetComponent<BrickAnimation>().Play(canvas, brickNumber);
         }
+        // Touches stay blocked until the last brick has set off.
+        if (brickNumber == PlayerManager.GetNrPlayers() - 1)
+            noTouchPanel.SetActive(false);
     }
 
     public void DeleteOldScoreBricks()

@@ -53,6 +53,7 @@ public class LobbyCamera : MonoBehaviour
                 }
                 // The viewer closes on click even when the camera was not playing, leaving the
                 // avatar unchanged.
+                Destroy(cameraTexture);
                 Destroy(transform.parent.gameObject);
             });
         }
@@ -77,6 +78,7 @@ public class LobbyCamera : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             StopCapture();
+            Destroy(cameraTexture);
             Destroy(transform.parent.gameObject);
         }
     }

@@ -20,9 +20,9 @@ public static class PlayerManager
 
     public static void AddPlayer(Player newPlayer)
     {
-        // Ids are the list count at insertion, so after a removal a new player can get an id
-        // another player still holds.
-        newPlayer.id = players.Count;
+        // Ids follow the last player's id, so after a removal a new player still gets an id no
+        // other player holds.
+        newPlayer.id = players.Count == 0 ? 0 : players[players.Count - 1].id + 1;
         players.Add(newPlayer);
     }
 
@@ -33,8 +33,10 @@ public static class PlayerManager
             return false;
 
         // Indexes of later players shift down, so currentPlayer and stored indexes may then point
-        // at a different player.
+        // at a different player; past the end, the turn goes to the first player.
         players.RemoveAt(index);
+        if (currentPlayer >= players.Count)
+            currentPlayer = 0;
         return true;
     }
 

@@ -208,9 +208,8 @@ public static class ResourceManager
                 // ignored.
                 while ((line = sr.ReadLine()) != null && line != "")
                 {
-                    // Values containing ':' split into extra parts; an odd part count makes
-                    // split[i + 1] throw.
-                    string[] split = line.Split(':');
+                    // Splits at the first ':' only, so a value may itself contain ':'.
+                    string[] split = line.Split(new char[] { ':' }, 2);
                     for (int i = 0; i < split.Length; i += 2)
                     {
                         string key = split[i];

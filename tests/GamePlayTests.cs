@@ -127,7 +127,9 @@ public class GamePlayTests : IDisposable
     public void ScoreboardFollowsEachRoundAndTheWinnersTurnGreen()
     {
         Deck(("Dance", "Dansa", 30, 10));
-        Session game = Start("Anna", "Bert");
+        Session game = Start("Zed", "Anna", "Bert");
+        // Zed leaves before his turn, so the players' ids no longer match their places.
+        PlayerManager.RemovePlayer(0);
         game.Run("card");
         game.Run("accept");
         game.Run("done");
@@ -164,6 +166,21 @@ public class GamePlayTests : IDisposable
         Assert.Contains("Klar\nUtmaning Accepterad\nKuggad\nUTMANING ACCEPTERAD!", screen);
         Assert.DoesNotContain("Sing a song", screen);
         Assert.Contains("Sing a song", game.Run("language english"));
+
+        // Cards skipped for their language count for no turn.
+        Deck(("Sing", "Sjung", 30, 10));
+        for (int i = 0; i < 19; i++)
+        {
+            CardManager.cardCategories[(int)GameControl.CATEGORY].Add(CardManager.CreateCard("Dansa", GameControl.CATEGORY, 30, 10));
+            CardManager.cardCategories[(int)GameControl.CATEGORY][i + 1].language = Language.SWEDISH;
+        }
+        game = Start("Anna", "Bert");
+        game.Run("card");
+        game.Run("pass");
+        game.Run("card");
+        screen = game.Run("pass");
+        Assert.Contains("Rounds Left: 2", screen);
+        Assert.DoesNotContain("GAME OVER", screen);
     }
 
     [Fact]
@@ -202,9 +219,11 @@ public class GamePlayTests : IDisposable
     [Fact]
     public void DrawFillsInNameAndNumberAndAvoidsThePlayersLastTwenty()
     {
-        Deck(("Hug RANDOM*XY RANDOM*NMR 10:12 times.", "Krama RANDOM*XY RANDOM*NMR 10:12 gånger.", 30, 10));
+        Deck(("Hug RANDOM*XY RANDOM*NMR 10:12 times.", "Krama RANDOM*XY RANDOM*NMR 9:11.", 30, 10));
         Session game = Start("Anna", "Bert");
         Assert.Matches(@"\nHug Bert 1[01] times\.\n", game.Run("card"));
+        Assert.Matches(@"\nKrama Bert (9|10)\.\n", game.Run("language swedish"));
+        game.Run("language english");
 
         Card[] cards = new Card[21];
         for (int i = 0; i < cards.Length; i++)

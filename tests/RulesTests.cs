@@ -12,12 +12,13 @@ public class RulesTests
         ResourceManager.RecordData("timer", "True");
         ResourceManager.RecordData("name", "Anna");
         ResourceManager.RecordData("name", "Bert");
+        ResourceManager.RecordData("dare", "Say: hello");
         ResourceManager.StoreData(ResourceManager.TYPE_OF_STORAGE.PLAYER_NAMES);
         ResourceManager.ResetReadData();
 
         ResourceManager.Read(ResourceManager.TYPE_OF_STORAGE.PLAYER_NAMES);
 
-        Assert.Equal(5, ResourceManager.NumberOfReadValues());
+        Assert.Equal(6, ResourceManager.NumberOfReadValues());
         Assert.Equal(0.25f, ResourceManager.GetReadValue("volume"));
         Assert.Equal(4, ResourceManager.GetReadValue("rounds", 0));
         Assert.True(ResourceManager.GetReadValue("timer", false));
@@ -25,6 +26,7 @@ public class RulesTests
         Assert.Equal(" Bert", ResourceManager.GetReadValue("name", ""));
         Assert.Equal("", ResourceManager.GetReadValue("name", ""));
         Assert.Equal(-1, ResourceManager.GetReadValue("missing", 0));
+        Assert.Equal(" Say: hello", ResourceManager.GetReadValue("dare", ""));
     }
 
     [Fact]
@@ -45,6 +47,22 @@ public class RulesTests
 
         PlayerManager.GetPlayer(2).ChallengeDone(4);
         Assert.Equal("Bert, Cecilia", PlayerManager.NameOfPlayersWon(ref won));
+    }
+
+    [Fact]
+    public void RemovingPlayersKeepsTheTurnAndIdsApart()
+    {
+        PlayerManager.players.Clear();
+        foreach (string name in new[] { "Anna", "Bert", "Cecilia" })
+            PlayerManager.AddPlayer(new Player(name));
+        PlayerManager.currentPlayer = 2;
+
+        Assert.True(PlayerManager.RemovePlayer(2));
+        Assert.Equal("Anna", PlayerManager.GetCurrentPlayerName());
+        PlayerManager.RemovePlayer(0);
+        Player dave = new Player("Dave");
+        PlayerManager.AddPlayer(dave);
+        Assert.Equal("Dave", PlayerManager.GetPlayerNameByPlayerID(dave.id));
     }
 
     [Fact]

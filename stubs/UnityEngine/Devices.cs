@@ -163,7 +163,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads a file: URL, or a jar:file:PATH!/ENTRY URL from inside that zip, at once.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -186,6 +186,11 @@ namespace UnityEngine
 
         public bool isDone => true;
         public byte[] bytes { get; }
+
+        // Nothing native to release here.
+        public void Dispose()
+        {
+        }
     }
 }
 

@@ -60,7 +60,10 @@ namespace UnityEngine
         /// <summary>Takes an object and its children out of the scene at the end of the frame.</summary>
         public static void Destroy(Object obj)
         {
-            Engine.destroyQueue.Add((GameObject)obj);
+            if (obj is GameObject gameObject)
+                Engine.destroyQueue.Add(gameObject);
+            else if (obj)
+                obj.destroyed = true;
         }
 
         public static T FindObjectOfType<T>() where T : Component

@@ -42,6 +42,7 @@ namespace Assets.Scripts.Load_Save
                 // Encoding must match the non-Android branch or the same file would decode
                 // differently per platform.
                 CardManager.TEXT = Encoding.UTF7.GetString(CardManager.www.bytes, 0, CardManager.www.bytes.Length);
+                CardManager.www.Dispose();
             }
             else //Otherwise proceed as normal.
             {
