@@ -49,17 +49,17 @@ public static class CardManager
         return card;
     }
 
-    public static void AddChildCard(Card card)
+    public static void AddFamilyCard(Card card)
     {
         cardCategories[(int)CardCategory.Family].Add(card);
     }
 
-    public static void AddTeenCard(Card card)
+    public static void AddAdultCard(Card card)
     {
         cardCategories[(int)CardCategory.Adult].Add(card);
     }
 
-    public static void AddAdultCard(Card card)
+    public static void AddNaughtyCard(Card card)
     {
         cardCategories[(int)CardCategory.Naughty].Add(card);
     }

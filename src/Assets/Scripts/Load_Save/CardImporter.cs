@@ -85,15 +85,15 @@ namespace Assets.Scripts.Load_Save
                     // Add our new card to the deck of its category.
                     if (category == CardManager.CardCategory.Family)
                     {
-                        CardManager.AddChildCard(newCard);
+                        CardManager.AddFamilyCard(newCard);
                     }
                     else if (category == CardManager.CardCategory.Adult)
                     {
-                        CardManager.AddTeenCard(newCard);
+                        CardManager.AddAdultCard(newCard);
                     }
                     else if (category == CardManager.CardCategory.Naughty)
                     {
-                        CardManager.AddAdultCard(newCard);
+                        CardManager.AddNaughtyCard(newCard);
                     }
                     else if (category == CardManager.CardCategory.Couple)
                     {
