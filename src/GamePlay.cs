@@ -386,7 +386,6 @@ public class GamePlay : MonoBehaviour
             str = AddRandomNumberToDescIfNeeded(card.engDescription);
             card.engDescription = str == "" ? (card.engDescription) : (str);
 
-            str = "";
             str = AddRandomPlayerNameToDescIfNeeded(card.sweDescription, randomPlayerName);
             card.sweDescription = (str == "") ? (card.sweDescription) : (str);
 
@@ -397,12 +396,12 @@ public class GamePlay : MonoBehaviour
             // Spawns the card below the canvas centre. InstantiateCard is expected to bring it
             // into view.
             spawnPos.y -= 10.0f;
-            GameObject cardObj = (GameObject) Instantiate(dareCard, spawnPos, Quaternion.identity);
+            GameObject cardObj = Instantiate(dareCard, spawnPos, Quaternion.identity);
             currentCardObj = cardObj;
             cardObj.transform.SetParent(canvas.transform);
             // The scale follows the aspect ratio for landscape screens, e.g. 1080/1920*0.5 ≈ 0.28
             // on both axes. Z scale 0 flattens the card.
-            cardObj.transform.localScale = new Vector3(((float)Screen.height / (float)Screen.width) * 0.5f, ((float)Screen.height / (float)Screen.width) * 0.5f, 0); //Landscape
+            cardObj.transform.localScale = new Vector3(((float)Screen.height / Screen.width) * 0.5f, ((float)Screen.height / Screen.width) * 0.5f, 0); //Landscape
 
             // Index 1 keeps the card above the first canvas child but below the buttons and
             // panels.
@@ -718,7 +717,7 @@ public class GamePlay : MonoBehaviour
         }
 
         // The dropdown index is cast to Language, so item 0 must be English and item 1 Swedish.
-        if (languageDropDown.value == 0)
+        if (languageDropDown.value == (int)Language.ENGLISH)
         {
             languageDropDown.transform.GetChild(3).GetComponent<Image>().sprite = englishSprite;
             SetLanguageEnglish();
@@ -728,7 +727,7 @@ public class GamePlay : MonoBehaviour
             }
             dareCard.SetDescBeforeView(currentCard.engDescription);
         }
-        else if (languageDropDown.value == 1)
+        else if (languageDropDown.value == (int)Language.SWEDISH)
         {
             languageDropDown.transform.GetChild(3).GetComponent<Image>().sprite = swedishSprite;
             SetLanguageSwedish();

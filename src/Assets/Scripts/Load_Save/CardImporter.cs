@@ -79,8 +79,8 @@ namespace Assets.Scripts.Load_Save
                     // Swedish; a non-numeric time or points throws FormatException.
                     newCard.time = int.Parse(resultsList[i + 1]); //Set the Card.Time
                     newCard.points = int.Parse(resultsList[i + 2]); //Set the Card.Points
-                    newCard.engDescription = resultsList[i + 3].ToString(); //Set the Card English description
-                    newCard.sweDescription = resultsList[i + 4].ToString(); //Set the Card Swedish Description
+                    newCard.engDescription = resultsList[i + 3]; //Set the Card English description
+                    newCard.sweDescription = resultsList[i + 4]; //Set the Card Swedish Description
 
                     // Add our new card to the deck of its category.
                     if (category == CardManager.CardCategory.Family)
